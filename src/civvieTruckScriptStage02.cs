@@ -1,0 +1,97 @@
+using UnityEngine;
+[System.Serializable]
+public class civvieTruckScriptStage02 : MonoBehaviour{
+
+public Transform[] path;
+public vehicleControl steering;
+public float vagueStraight=2.5f;	// how close to straight before turning
+public float maxTurnAngle=15;		// angle at which we put on the full wheel
+public float maxSteer=1;
+public float maxAccel=1;
+public float accelDist=45;
+public float circleDist=10;
+private UnityScript.Lang.Array players=new UnityScript.Lang.Array();
+private int index;
+private bool arrived;
+
+public void Start(){
+	path=(Transform[])new UnityScript.Lang.Array().ToBuiltin(typeof(Transform));
+	// The tagged pathParent's path replaces the empty array set just above.
+	path=(Transform[])GameObject.FindWithTag("pathParent").GetComponent<pathNodeScript>().getPath().ToBuiltin(typeof(Transform));
+}
+
+public void FixedUpdate () {
+	// A missing node at index means the path is finished; index past the array length would throw
+	// instead.
+	if (!path[index]){
+		steering.handbrake=true;
+		arrived=true;
+		return;
+	}
+	
+	steering.accel=0.5f;
+	if (((path[index].position-transform.position).magnitude) <= accelDist){
+		// Within accelDist throttle scales with distance, e.g. 22.5 of 45 gives half maxAccel.
+		steering.accel=(maxAccel*((path[index].position-transform.position).magnitude))/accelDist;
+	}
+	else{
+		steering.accel=maxAccel;
+	}
+	
+	// c	= a . b/ |a||b|
+	var theta = NoYAngle(rigidbody.velocity, path[index].position-transform.position);
+	if (theta >= vagueStraight){ // too off aim
+		if (theta < maxTurnAngle){
+			// Between vagueStraight and maxTurnAngle steering is proportional, e.g. 7.5 degrees
+			// gives half of maxSteer.
+			steering.steer=maxSteer*theta/maxTurnAngle; // if its less than full lock, scale it
+		}
+		else{
+			steering.steer=maxSteer;
+		}
+	}
+	else{						// aim good now
+		steering.steer=0;
+	}
+	
+	// check if right or left
+	if (Vector3.Dot(transform.right, path[index].position-transform.position)>= 0){
+		// do nothing
+	}
+	else{
+		// Target on the left side gives negative steer.
+		steering.steer=steering.steer*(-1);
+	}
+	// Overrides the throttle so the truck does not stall when nearly stopped.
+	if (rigidbody.velocity.magnitude < 2) {
+		steering.accel = 1;
+	}
+}
+
+public void popNode(){
+	index++;
+}
+
+/// <summary>
+/// Angle in degrees between v and u on the horizontal plane; zero-length input gives NaN.
+/// </summary>
+public float NoYAngle (Vector3 v, Vector3 u) {
+	var value1=v;
+	var value2=u;
+	value1.y=0;
+	value2.y=0;
+	return((180*Mathf.Acos(Vector3.Dot(value1, value2)/(value1.magnitude*value2.magnitude)))/Mathf.PI);
+}
+
+public float NoYSingle (Vector3 v) {
+	var value1=v;
+	value1.y=0;
+	// Atan loses the quadrant, so the result is only in -90 to 90 degrees.
+	return((180*Mathf.Atan(value1.z/value1.x))/Mathf.PI);
+}
+
+public bool isArrived(){
+	return arrived;
+}
+
+}
