@@ -62,7 +62,7 @@ public class uteScript : MonoBehaviour {
 		     Time.time > cooldown + lastShot)
 		{ 
 			//Call the object tagged gunScript
-			UnityScript.Lang.UnityRuntimeServices.Invoke (GameObject.FindWithTag("gunScript"), "projectileFire", new object[] {gun, cursor, bullet}, typeof(MonoBehaviour));
+			UnityScript.Lang.UnityRuntimeServices.Invoke (GameObject.FindWithTag("gunScript"), "projectileFire", new object[] {gun, ((cursorScript)cursor.GetComponent(typeof(cursorScript))).getGroundPoint(), bullet}, typeof(MonoBehaviour));
 			
 			//Store the shot time
 			lastShot = Time.time;
