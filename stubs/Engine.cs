@@ -105,7 +105,7 @@ namespace UnityEngine
 		static void Phase(string name)
 		{
 			foreach (var b in Behaviours())
-				if (b && b.started && b.enabled && b.gameObject) Invoke(b, name);
+				if (b && b.started && b.enabled && !b.dying) Invoke(b, name);
 		}
 
 		internal static void Awake(Component c)
@@ -204,7 +204,12 @@ namespace UnityEngine
 				}
 		}
 
-		internal static void ScheduleDestroy(Object obj, float t) => destroys.Add((obj, Time.time + t));
+		// A component destroyed now gets no more callbacks before it goes at the frame's end.
+		internal static void ScheduleDestroy(Object obj, float t)
+		{
+			if (t <= 0 && obj is Component c) c.dying = true;
+			destroys.Add((obj, Time.time + t));
+		}
 
 		static void Kill(Object obj)
 		{

@@ -90,7 +90,7 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		internal GameObject go;
-		internal bool awoken, started;
+		internal bool awoken, started, dying;
 		public GameObject gameObject => go;
 		public Transform transform => go.transform;
 		public string tag { get => go.tag; set => go.tag = value; }
