@@ -21,9 +21,8 @@ public void Start(){
 }
 
 public void FixedUpdate () {
-	// A missing node at index means the path is finished; index past the array length would throw
-	// instead.
-	if (!path[index]){
+	// Running past the last node, or a missing node at index, means the path is finished.
+	if (index >= path.Length || !path[index]){
 		steering.handbrake=true;
 		arrived=true;
 		return;
