@@ -12,13 +12,14 @@ namespace UnityEngine
 	{
 		public Vector3 velocity, angularVelocity, centerOfMass;
 		public bool useGravity = true, isKinematic;
-		public float drag, mass = 1;
+		public float drag;
+		// Mass 1: a force adds force * 0.02 (one step), an impulse all of it.
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) =>
-			velocity += force / mass * (mode == ForceMode.Impulse ? 1 : 0.02f);
+			velocity += force * (mode == ForceMode.Impulse ? 1 : 0.02f);
 		public void AddExplosionForce(float force, Vector3 position, float radius)
 		{
 			Vector3 away = transform.position - position;
-			if (away.magnitude < radius) velocity += away.normalized * (force * (1 - away.magnitude / radius) / mass);
+			if (away.magnitude < radius) velocity += away.normalized * (force * (1 - away.magnitude / radius));
 		}
 	}
 
@@ -34,7 +35,7 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point, normal;
-		public float distance;
+		internal float distance;
 		public Collider collider;
 		public Transform transform => collider ? collider.transform : null;
 	}

@@ -70,7 +70,7 @@ namespace UnityEngine
 			GUI.click = GUI.nextClick = null;
 			Network.isServer = false;
 			Screen.width = 1024; Screen.height = 768;
-			Random.seed = 0;
+			Random.rng = new System.Random(0);
 		}
 
 		// Takes a built object and its children out of the scene, to be copied by Instantiate.
@@ -158,7 +158,7 @@ namespace UnityEngine
 			.First(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
 
 		// Instantiate: copies the whole tree; references into it point at the copies; Awake at once.
-		internal static Object Copy(Object original, (Vector3 position, Quaternion rotation)? pose)
+		internal static Object Copy(Object original, Vector3 position, Quaternion rotation)
 		{
 			var src = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<Object, Object>();
@@ -180,8 +180,8 @@ namespace UnityEngine
 			}
 			foreach (var g in tree.Skip(1)) ((Transform)map[g.transform.parent]).Adopt((Transform)map[g.transform]);
 			var root = ((GameObject)map[src]).transform;
-			root.localPosition = pose?.position ?? src.transform.position;
-			root.localRotation = pose?.rotation ?? src.transform.rotation;
+			root.localPosition = position;
+			root.localRotation = rotation;
 			root.name = src.name + "(Clone)";
 			foreach (var c in map.Values.OfType<MonoBehaviour>()) Remap(c, map);
 			foreach (var g in tree) scene.Add((GameObject)map[g]);

@@ -165,8 +165,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		internal static System.Random rng = new System.Random(0);
-		// Host member: seeds the generator.
-		public static int seed { set { rng = new System.Random(value); } }
 		public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
 		public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
 		public static float value => (float)rng.NextDouble();

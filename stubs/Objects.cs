@@ -21,8 +21,7 @@ namespace UnityEngine
 		public override bool Equals(object o) => ReferenceEquals(this, o);
 		public override int GetHashCode() => base.GetHashCode();
 
-		public static Object Instantiate(Object original) => Engine.Copy(original, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Copy(original, (position, rotation));
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Copy(original, position, rotation);
 		public static void Destroy(Object obj, float t = 0) => Engine.ScheduleDestroy(obj, t);
 		internal Object CloneShallow() => (Object)MemberwiseClone();
 	}

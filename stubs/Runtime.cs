@@ -53,7 +53,7 @@ namespace UnityScript.Lang
 			return r;
 		}
 		public int length => items.Count;
-		public object this[int i] { get => items[i]; set => items[i] = value; }
+		public object this[int i] => items[i];
 		public void Push(object value) => items.Add(value);
 		// By the items' strings, ordinal, as JavaScript sorts.
 		public void Sort() => items.Sort((a, b) => string.CompareOrdinal(a?.ToString(), b?.ToString()));
