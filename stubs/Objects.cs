@@ -92,7 +92,7 @@ namespace UnityEngine
 		internal bool awoken, started, dying;
 		public GameObject gameObject => go;
 		public Transform transform => go.transform;
-		public string tag { get => go.tag; set => go.tag = value; }
+		public string tag => go.tag;
 		public override string name { get => go.name; set => go.name = value; }
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
 		public Collider collider => GetComponent<Collider>();
