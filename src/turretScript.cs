@@ -64,8 +64,8 @@ public class turretScript : MonoBehaviour{
 			// Random horizontal scatter of up to aimError on each axis per step.
 			Vector3 rand = new Vector3(Random.Range(-aimError, aimError), 0, Random.Range(-aimError, aimError));
 			targetPos=target.position+rand;
-			guny.LookAt(targetPos);
 			gunx.LookAt(targetPos);
+			guny.LookAt(targetPos);
 			Vector3 angles = guny.localEulerAngles;
 			angles.z=0;
 			guny.localEulerAngles=angles;

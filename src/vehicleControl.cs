@@ -110,9 +110,9 @@ public  class vehicleControl : MonoBehaviour
         
         
         
-        // Drives while accel agrees with the direction of motion along -transform.right (with a 2
+        // Drives while accel agrees with the direction of motion along transform.forward (with a 2
         // m/s tolerance); otherwise the back wheels brake, so reversing input first stops the car.
-        if ((Vector3.Dot(rigidbody.velocity,-transform.right) > -2 && accel >= 0) || (Vector3.Dot(rigidbody.velocity,-transform.right) < 2 && accel <= 0)){
+        if ((Vector3.Dot(rigidbody.velocity,transform.forward) > -2 && accel >= 0) || (Vector3.Dot(rigidbody.velocity,transform.forward) < 2 && accel <= 0)){
             wheelsC[BL].motorTorque = EngineTorque * accel;
             wheelsC[BR].motorTorque = EngineTorque * accel;
             wheelsC[BL].brakeTorque = 0;

@@ -30,7 +30,7 @@ public class VehicleTests : Host
 	{
 		var v = Vehicle("Player", new Vector3(0, 1, 0));
 		var wheels = v.GetComponent<vehicleControl>().wheelsC;
-		v.rigidbody.velocity = -v.transform.right * 10;
+		v.rigidbody.velocity = v.transform.forward * 10;
 		Engine.SetAxis("accel", -1);
 		Steps(1);
 		Assert.Equal(0, wheels[2].motorTorque);

@@ -23,10 +23,10 @@ public class WorldTests : Host
 	}
 
 	[Fact]
-	public void TurretPicksTheNearestEnemyInRangeAndDamagesIt()
+	public void TurretPicksTheNearestEnemyInRangeAndDamagesItAboveTheGun()
 	{
 		var far = Body("far", "Enemy", new Vector3(0, 1, 10), 1, typeof(vehicleState));
-		var near = Body("near", "Enemy", new Vector3(-5, 1, 0), 1, typeof(vehicleState));
+		var near = Body("near", "Enemy", new Vector3(-5, 6, 0), 1, typeof(vehicleState));
 		Body("out", "Enemy", new Vector3(0, 1, -20), 1, typeof(vehicleState));
 		var turret = Turret().GetComponent<turretScript>();
 		Steps(1);
