@@ -23,6 +23,19 @@ public class raiderMortarScript : MonoBehaviour {
 	
 	public bool primary;
 	
+	public void Start() {
+		((cursorScript)GetComponentInChildren(typeof(cursorScript))).setRange(aimRange);
+	}
+	
+	//Set and cleared by vehicleFireScript while the primaryFire button is held
+	public void primaryFire() {
+		primary = true;
+	}
+	
+	public void endPF() {
+		primary = false;
+	}
+	
 		public void FixedUpdate() {
 		
 		//aim the gun and cursor

@@ -290,22 +290,26 @@ public class WeaponTests : Host
 	public void RaiderMortarLobsAShellTowardTheCursorAtMostEveryHalfSecond()
 	{
 		Ground();
-		Aim(new Vector3(-6, 0, 8));
+		Aim(new Vector3(-6, 0, 12));
 		var v = Vehicle("Player", new Vector3(0, 1, 0), typeof(raiderMortarScript));
 		var m = v.GetComponent<raiderMortarScript>();
 		m.gun = Gun(v, new Vector3(0, 1.5f, 0));
 		m.cursor = Cursor(v);
 		m.mortarProj = Projectile("shell");
 		m.mortarWheel = Make("wheel", new Vector3(0, 1.5f, 0), v).transform;
-		m.primary = true;
+		Engine.SetButton("primaryFire", true);
 		Steps(26);
 		var shell = Only("shell(Clone)");
-		Assert.Equal(Yaw(new Vector3(-6, 0, 8)), Yaw(shell.transform.forward), 0);
-		Assert.True(shell.rigidbody.velocity.y > 0);
+		Assert.Equal(Yaw(new Vector3(-6, 0, 12)), Yaw(shell.transform.forward), 0);
+		// The upward push grows with the distance to the ground point, 13.5 beyond the default range of 10.
+		Assert.Equal((new Vector3(-6, 0, 12) - m.gun.position).magnitude, shell.rigidbody.velocity.y, 2);
 		Assert.True(shell.rigidbody.useGravity);
 		Steps(24);
 		Assert.Equal(1, Count("shell(Clone)"));
 		Steps(2);
+		Assert.Equal(2, Count("shell(Clone)"));
+		Engine.SetButton("primaryFire", false);
+		Steps(30);
 		Assert.Equal(2, Count("shell(Clone)"));
 	}
 }
