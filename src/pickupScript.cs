@@ -21,6 +21,14 @@ public class pickupScript : MonoBehaviour {
 		transform.Rotate(new Vector3(0,1,0));
 	}
 	
+	// A player entering the pickup's trigger becomes its target.
+	void OnTriggerEnter(Collider other){
+		if(isPlayer(other.tag)){
+			target = other.transform;
+			following = true;
+		}
+	}
+	
 	[RPC]
 	void Delete(){
 		Destroy(gameObject);

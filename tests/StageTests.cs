@@ -86,11 +86,19 @@ public class StageTests : Host
 	}
 
 	[Fact]
-	public void APickupSpinsInPlace()
+	public void APickupSpinsAndMovesTowardAPlayerEnteringItsTrigger()
 	{
 		var pickup = Make("pickup", new Vector3(1, 2, 3), null, "Untagged", typeof(pickupScript));
+		var enemy = Make("enemy", new Vector3(1, 2, -20), null, "Enemy", typeof(SphereCollider));
+		pickup.SendMessage("OnTriggerEnter", enemy.GetComponent<Collider>());
 		Steps(30);
 		Assert.Equal(30, pickup.transform.eulerAngles.y, 2);
 		Assert.Equal("(1.0, 2.0, 3.0)", pickup.transform.position.ToString());
+		var player = Make("player", new Vector3(1, 2, 23), null, "Player", typeof(SphereCollider));
+		pickup.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
+		Steps(30);
+		Assert.Equal(60, pickup.transform.eulerAngles.y, 2);
+		// Speed grows by 0.01 a frame: 0.01 + 0.02 + ... + 0.30 = 4.65 toward the player.
+		Assert.Equal(7.65f, pickup.transform.position.z, 2);
 	}
 }
