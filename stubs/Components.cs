@@ -19,7 +19,7 @@ namespace UnityEngine
 		public void AddExplosionForce(float force, Vector3 position, float radius)
 		{
 			Vector3 away = transform.position - position;
-			if (away.magnitude < radius) velocity += away.normalized * (force * (1 - away.magnitude / radius));
+			if (away.magnitude < radius) AddForce(away.normalized * (force * (1 - away.magnitude / radius)));
 		}
 	}
 
