@@ -35,7 +35,8 @@ public class AIFlame : MonoBehaviour {
 	}
 	
 	void getPlayer() {
-		player = GameObject.FindWithTag("Player").transform;
+		GameObject p = GameObject.FindWithTag("Player");
+		if(p) player = p.transform;
 	}
 	
 	// Update is called once per frame

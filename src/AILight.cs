@@ -36,7 +36,8 @@ public class AILight : MonoBehaviour {
 	}
 	
 	void getPlayer() {
-		player = GameObject.FindWithTag("Player").transform;
+		GameObject p = GameObject.FindWithTag("Player");
+		if(p) player = p.transform;
 	}
 	
 	// Update is called once per frame

@@ -36,7 +36,8 @@ public class AIMortar : MonoBehaviour {
 	public bool debug = false;
 	
 	void getPlayer() {
-		player = GameObject.FindWithTag("Player").transform;
+		GameObject p = GameObject.FindWithTag("Player");
+		if(p) player = p.transform;
 	}
 	
 	// Use this for initialization

@@ -18,8 +18,12 @@ public class SmoothFollow : MonoBehaviour {
 	void LateUpdate () {
 		
 		
-		if (!target)
-			target = GameObject.FindWithTag(targetTag).transform;
+		if (!target) {
+			GameObject g = GameObject.FindWithTag(targetTag);
+			if (!g)
+				return;
+			target = g.transform;
+		}
 		
 		// Reset each frame so the speed scaling below never compounds.
 		distance =  15;

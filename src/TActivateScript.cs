@@ -7,7 +7,7 @@ public class TActivateScript : MonoBehaviour
 	public GameObject[] objs;
 	public bool busTrigger;
 	/// <summary>
-	/// The trigger fires at most once, even when the collider that entered did not match.
+	/// The trigger fires at most once, on the first collider that matches.
 	/// </summary>
 	private bool triggered;
 	
@@ -22,6 +22,7 @@ public class TActivateScript : MonoBehaviour
 				{
 					obj.SendMessage("Activate", SendMessageOptions.DontRequireReceiver);
 				}
+				triggered = true;
 			}
 			else if(other.tag == "civvie" && busTrigger)
 			{
@@ -29,8 +30,8 @@ public class TActivateScript : MonoBehaviour
 				{
 					obj.SendMessage("Activate", SendMessageOptions.DontRequireReceiver);
 				}
+				triggered = true;
 			}
-			triggered = true;
 		}
 	}
 	

@@ -6,7 +6,7 @@ public  class wreckScript : MonoBehaviour
     {
         Destroy(gameObject,5);
         Color C = new Color(0.25f,0.25f,0.25f);
-        renderer.material.SetColor("MainColor",C);
+        renderer.material.SetColor("_Color",C);
     }
     
     public virtual void OnDestroy()

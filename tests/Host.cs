@@ -23,6 +23,16 @@ public abstract class Host
 
 	protected static void Steps(int n) { for (int i = 0; i < n; i++) Engine.Step(); }
 
+	// Steps the frames and returns what the scripts printed to the console meanwhile.
+	protected static string Printed(int n)
+	{
+		var was = Console.Out;
+		var log = new System.IO.StringWriter();
+		Console.SetOut(log);
+		try { Steps(n); } finally { Console.SetOut(was); }
+		return log.ToString();
+	}
+
 	protected static int Count(string name) => Engine.Objects.Count(g => g.name.StartsWith(name));
 
 	protected static T Sphere<T>(GameObject g, float radius) where T : Component

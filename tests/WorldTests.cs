@@ -71,11 +71,11 @@ public class WorldTests : Host
 	[Fact]
 	public void AIEnemiesSteerTowardThePlayerAndFireInRange()
 	{
-		var player = Body("player", "Player", new Vector3(0, 1, 0), 1, typeof(Rigidbody));
 		var light = AI<AILight>(new Vector3(-8, 1, -8), new Vector3(0, 0, 5));
 		var heavy = AI<AIHeavy>(new Vector3(8, 1, -8), new Vector3(0, 0, 5));
 		var flame = AI<AIFlame>(new Vector3(0, 1, -8), new Vector3(0, 0, 5));
 		var mortar = AI<AIMortar>(new Vector3(0, 1, 60), new Vector3(5, 0, 0));
+		var player = Body("player", "Player", new Vector3(0, 1, 0), 1, typeof(Rigidbody));
 		Steps(2);
 		Assert.Equal(1, light.GetComponent<vehicleControl>().steer);
 		Assert.Equal(-1, heavy.GetComponent<vehicleControl>().steer);
@@ -90,6 +90,12 @@ public class WorldTests : Host
 		light.transform.position = new Vector3(-30, 1, -30);
 		Steps(2);
 		Assert.False(light.GetComponentInChildren<ParticleEmitter>().emit);
+		// With the player gone, AILight, AIHeavy and AIFlame say so and wait; AIMortar waits silently.
+		Object.Destroy(player);
+		Steps(1);
+		var log = Printed(1);
+		Assert.DoesNotContain("Exception", log);
+		Assert.Equal(3, log.Split("player could not be found!!").Length - 1);
 	}
 
 	[Fact]
@@ -239,7 +245,7 @@ public class WorldTests : Host
 		follow.GetComponent<SmoothFollow>().targetTag = "Player";
 		var rear = Make("rear", Vector3.zero, null, "Untagged", typeof(SmoothFollowFront));
 		rear.GetComponent<SmoothFollowFront>().targetTag = "Player";
-		Steps(1);
+		Assert.DoesNotContain("Exception", Printed(1));
 		Body("car", "Player", new Vector3(0, 1, 0), 1, typeof(Rigidbody));
 		Steps(300);
 		Assert.Equal(0, follow.transform.position.x, 2);
@@ -327,7 +333,10 @@ public class WorldTests : Host
 		busStop.objs = new[] { parent };
 		busStop.busTrigger = true;
 		busStop.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
-		busStop.SendMessage("OnTriggerEnter", Body("bus", "civvie", Vector3.zero).GetComponent<Collider>());
 		Assert.Equal(1, Count("raider(Clone)"));
+		var bus = Body("bus", "civvie", Vector3.zero).GetComponent<Collider>();
+		busStop.SendMessage("OnTriggerEnter", bus);
+		busStop.SendMessage("OnTriggerEnter", bus);
+		Assert.Equal(2, Count("raider(Clone)"));
 	}
 }
