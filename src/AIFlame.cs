@@ -73,7 +73,7 @@ public class AIFlame : MonoBehaviour {
 			
 			if(debug) {
 				Debug.DrawLine(transform.position, hitPoint, Color.red);
-				Debug.DrawLine(hitPoint, ret, Color.green);
+				Debug.DrawLine(hitPoint, hitPoint + ret, Color.green);
 				Debug.DrawLine(hitPoint, (hitPoint)+(hitNorm), Color.blue);
 				print(""+ret+" "+hitPoint);
 				// Pauses the editor on every evading frame while debug is on.
@@ -115,8 +115,7 @@ public class AIFlame : MonoBehaviour {
 				steering.steer = steering.steer * -1;
 		}
 		
-		// While evading, distance and dAngle refer to the obstacle, not the player.
-		if(distance <= flameRange && dAngle <= flameAngle) {
+		if((player.position - transform.position).magnitude <= flameRange && NoYAngle(GetComponent<Rigidbody>().velocity, player.position - transform.position) <= flameAngle) {
 			gun.LookAt(player.position);
 			// These two writes keep only the yaw: the first zeroes roll, the second zeroes pitch.
 			gun.localEulerAngles = new Vector3(gun.localEulerAngles.x, gun.localEulerAngles.y, 0);
@@ -138,7 +137,7 @@ public class AIFlame : MonoBehaviour {
 		// Angle between vectors on a flat plane (no y component to compare)
 	    A.y = 0f;
 	    B.y = 0f;
-	    return 180.0f * Mathf.Acos(Vector3.Dot(A,B)/((A.magnitude)*(B.magnitude))) / 3.1415927f;
+	    return 180.0f * Mathf.Acos(Mathf.Clamp(Vector3.Dot(A,B)/((A.magnitude)*(B.magnitude)), -1f, 1f)) / 3.1415927f;
 	}
 	
 	void OnCollisionEnter(Collision collision) {

@@ -71,7 +71,7 @@ public class AIHeavy : MonoBehaviour {
 			
 			if(debug) {
 				Debug.DrawLine(transform.position, hitPoint, Color.red);
-				Debug.DrawLine(hitPoint, ret, Color.green);
+				Debug.DrawLine(hitPoint, hitPoint + ret, Color.green);
 				Debug.DrawLine(hitPoint, (hitPoint)+(hitNorm), Color.blue);
 				print(""+ret+" "+hitPoint);
 				Debug.Break();
@@ -130,7 +130,7 @@ public class AIHeavy : MonoBehaviour {
 		gunx.localEulerAngles = new Vector3(gunx.localEulerAngles.x, 0, gunx.localEulerAngles.z);
 		// With a rate of 0.025 s, emission toggles at most 40 times a second, and the frame rate
 		// limits it further.
-		if(distance <= gunRange && gunLastShot+gunRate < Time.time) {
+		if((player.position - transform.position).magnitude <= gunRange && gunLastShot+gunRate < Time.time) {
 
 			((ParticleEmitter)gunx.GetComponentInChildren(typeof(ParticleEmitter))).emit = true;
 			gunLastShot = Time.time;
@@ -145,7 +145,7 @@ public class AIHeavy : MonoBehaviour {
 		// Angle between vectors on a flat plane (no y component to compare)
 	    A.y = 0f;
 	    B.y = 0f;
-	    return 180.0f * Mathf.Acos(Vector3.Dot(A,B)/((A.magnitude)*(B.magnitude))) / 3.1415927f;
+	    return 180.0f * Mathf.Acos(Mathf.Clamp(Vector3.Dot(A,B)/((A.magnitude)*(B.magnitude)), -1f, 1f)) / 3.1415927f;
 	}
 	
 }

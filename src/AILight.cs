@@ -69,7 +69,7 @@ public class AILight : MonoBehaviour {
 			
 			if(debug) {
 				Debug.DrawLine(transform.position, hitPoint, Color.red);
-				Debug.DrawLine(hitPoint, ret, Color.green);
+				Debug.DrawLine(hitPoint, hitPoint + ret, Color.green);
 				Debug.DrawLine(hitPoint, (hitPoint)+(hitNorm), Color.blue);
 				print(""+ret+" "+hitPoint);
 				Debug.Break();
@@ -125,7 +125,7 @@ public class AILight : MonoBehaviour {
 		gun.localEulerAngles = new Vector3(gun.localEulerAngles.x, gun.localEulerAngles.y, 0);
 		gun.localEulerAngles = new Vector3(0, gun.localEulerAngles.y, gun.localEulerAngles.z);
 		// The cooldown allows at most 40 emission starts per second.
-		if(distance <= gunRange && gunLastShot+gunRate < Time.time) {
+		if((player.position - transform.position).magnitude <= gunRange && gunLastShot+gunRate < Time.time) {
 
 			((ParticleEmitter)gun.GetComponentInChildren(typeof(ParticleEmitter))).emit = true;
 			gunLastShot = Time.time;
@@ -139,6 +139,6 @@ public class AILight : MonoBehaviour {
 		// Angle between vectors on a flat plane (no y component to compare)
 	    A.y = 0f;
 	    B.y = 0f;
-	    return 180.0f * Mathf.Acos(Vector3.Dot(A,B)/((A.magnitude)*(B.magnitude))) / 3.1415927f;
+	    return 180.0f * Mathf.Acos(Mathf.Clamp(Vector3.Dot(A,B)/((A.magnitude)*(B.magnitude)), -1f, 1f)) / 3.1415927f;
 	}
 }

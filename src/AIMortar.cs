@@ -72,7 +72,7 @@ public class AIMortar : MonoBehaviour {
 			
 			if(debug) {
 				Debug.DrawLine(transform.position, hitPoint, Color.red);
-				Debug.DrawLine(hitPoint, ret, Color.green);
+				Debug.DrawLine(hitPoint, hitPoint + ret, Color.green);
 				Debug.DrawLine(hitPoint, (hitPoint)+(hitNorm), Color.blue);
 				print(""+ret+" "+hitPoint);
 				Debug.Break();
@@ -133,7 +133,7 @@ public class AIMortar : MonoBehaviour {
 		m = gun;
 		m.position += new Vector3(0, 0.5f, 0);
 		// Fires at most once per second within 100 units.
-		if(distance <= mortarRange && mortarLastShot+mortarRate < Time.time) {
+		if((player.position - transform.position).magnitude <= mortarRange && mortarLastShot+mortarRate < Time.time) {
 			gunScript.mortarFire(m, target, mortarProj);
 			mortarLastShot = Time.time;
 		}
@@ -147,7 +147,7 @@ public class AIMortar : MonoBehaviour {
 		// Angle between vectors on a flat plane (no y component to compare)
 	    A.y = 0f;
 	    B.y = 0f;
-	    return 180.0f * Mathf.Acos(Vector3.Dot(A,B)/((A.magnitude)*(B.magnitude))) / 3.1415927f;
+	    return 180.0f * Mathf.Acos(Mathf.Clamp(Vector3.Dot(A,B)/((A.magnitude)*(B.magnitude)), -1f, 1f)) / 3.1415927f;
 	}
 	
 }

@@ -52,7 +52,7 @@ public class SmoothFollow : MonoBehaviour {
 		if(distance > 20) distance = 20;		
 	
 		float wantedRotationAngle = target.eulerAngles.y;
-		float wantedHeight = camPos.y + height;
+		float wantedHeight = basePos.y + camPos.y + height;
 	
 		Vector3 wantedPosition = camPos + new Vector3(0, height, 0);
 	

@@ -79,7 +79,7 @@ public float NoYAngle (Vector3 v, Vector3 u) {
 	var value2=u;
 	value1.y=0;
 	value2.y=0;
-	return((180*Mathf.Acos(Vector3.Dot(value1, value2)/(value1.magnitude*value2.magnitude)))/Mathf.PI);
+	return((180*Mathf.Acos(Mathf.Clamp(Vector3.Dot(value1, value2)/(value1.magnitude*value2.magnitude), -1f, 1f)))/Mathf.PI);
 }
 
 public float NoYSingle (Vector3 v) {

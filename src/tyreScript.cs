@@ -25,7 +25,7 @@ public  class tyreScript : MonoBehaviour
         else {
             transform.position = temp - (wheelCol.transform.up * wheelCol.suspensionDistance);
         }
-        transform.rotation = transform.parent.transform.rotation * Quaternion.Euler(wheelRot,wheelCol.steerAngle,1);
+        transform.rotation = transform.parent.transform.rotation * Quaternion.Euler(wheelRot,wheelCol.steerAngle,0);
         // rpm times 6 gives degrees per second (360 / 60), so the mesh spins in step with the
         // collider.
         wheelRot += wheelCol.rpm * 6* Time.deltaTime;

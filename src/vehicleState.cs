@@ -201,7 +201,7 @@ public  class vehicleState : MonoBehaviour
         temp.localScale = transform.localScale;
         
         temp.gameObject.AddComponent(typeof(Rigidbody));
-        temp.gameObject.rigidbody.AddForce(activeArmour[num].transform.localPosition * 50,ForceMode.Impulse);
+        temp.gameObject.rigidbody.AddForce(activeArmour[num].transform.parent.rotation * activeArmour[num].transform.localPosition * 50,ForceMode.Impulse);
         temp.gameObject.AddComponent("SphereCollider");
         Destroy(temp.gameObject,3);
         var alph = this.activeArmour[num];

@@ -124,6 +124,7 @@ namespace UnityEngine
 		public static float Atan(float f) => (float)Math.Atan(f);
 		public static float Abs(float f) => Math.Abs(f);
 		public static float Ceil(float f) => (float)Math.Ceiling(f);
+		public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
 		internal static float Clamp01(float t) => t < 0 ? 0 : t > 1 ? 1 : t;
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float LerpAngle(float a, float b, float t)
