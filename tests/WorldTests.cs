@@ -71,11 +71,11 @@ public class WorldTests : Host
 	[Fact]
 	public void AIEnemiesSteerTowardThePlayerAndFireInRange()
 	{
+		var player = Body("player", "Player", new Vector3(0, 1, 0), 1, typeof(Rigidbody));
 		var light = AI<AILight>(new Vector3(-8, 1, -8), new Vector3(0, 0, 5));
 		var heavy = AI<AIHeavy>(new Vector3(8, 1, -8), new Vector3(0, 0, 5));
 		var flame = AI<AIFlame>(new Vector3(0, 1, -8), new Vector3(0, 0, 5));
 		var mortar = AI<AIMortar>(new Vector3(0, 1, 60), new Vector3(5, 0, 0));
-		var player = Body("player", "Player", new Vector3(0, 1, 0), 1, typeof(Rigidbody));
 		Steps(2);
 		Assert.Equal(1, light.GetComponent<vehicleControl>().steer);
 		Assert.Equal(-1, heavy.GetComponent<vehicleControl>().steer);
