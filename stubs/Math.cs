@@ -125,7 +125,7 @@ namespace UnityEngine
 		public static float Abs(float f) => Math.Abs(f);
 		public static float Ceil(float f) => (float)Math.Ceiling(f);
 		public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
-		internal static float Clamp01(float t) => t < 0 ? 0 : t > 1 ? 1 : t;
+		internal static float Clamp01(float t) => Clamp(t, 0, 1);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float LerpAngle(float a, float b, float t)
 		{
