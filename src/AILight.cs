@@ -139,6 +139,6 @@ public class AILight : MonoBehaviour {
 		// Angle between vectors on a flat plane (no y component to compare)
 	    A.y = 0f;
 	    B.y = 0f;
-	    return 180.0f * Mathf.Acos(Mathf.Clamp(Vector3.Dot(A,B)/((A.magnitude)*(B.magnitude)), -1f, 1f)) / 3.1415927f;
+	    return 180.0f * Mathf.Acos(Mathf.Clamp(Vector3.Dot(A,B)/((A.magnitude)*(B.magnitude)), -1f, 1f)) / Mathf.PI;
 	}
 }

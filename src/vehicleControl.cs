@@ -232,7 +232,7 @@ public  class vehicleControl : MonoBehaviour
         var k1 = k;
         j1.y = 0;
         k1.y = 0;
-        return 180*Mathf.Acos(Mathf.Clamp(Vector3.Dot(j1,k1)/(j1.magnitude*k1.magnitude), -1f, 1f))/3.14159265f;
+        return 180*Mathf.Acos(Mathf.Clamp(Vector3.Dot(j1,k1)/(j1.magnitude*k1.magnitude), -1f, 1f))/Mathf.PI;
     }
     
     private  Vector3 hitPoint;
