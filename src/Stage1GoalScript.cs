@@ -24,7 +24,7 @@ public class Stage1GoalScript : MonoBehaviour
 		{
 			// Every "civvie" object must carry civvieTruckScript, or the call below fails on a
 			// null reference.
-			var civScript = (civvieTruckScript)(civ.GetComponent(typeof(civvieTruckScript)));
+			var civScript = (civvieTruckScript)civ.GetComponent(typeof(civvieTruckScript));
 			if(!civScript.isLoaded())
 				complete = false;
 		}
@@ -49,22 +49,22 @@ public class Stage1GoalScript : MonoBehaviour
 			// tagged "Player" is left after a pick.
 			UnityEngine.Object.Destroy(GameObject.FindWithTag("Player"));
 			// Indexes 0 to 3 of cars must be filled, in the order of the button labels.
-			UnityEngine.Object.Instantiate(cars[System.Convert.ToInt32(0)], spawnPoint.position, spawnPoint.rotation);
+			UnityEngine.Object.Instantiate(cars[0], spawnPoint.position, spawnPoint.rotation);
 		}
 		if(GUI.Button(new Rect(fW * 27.5f, fH * 90,(fW * 20), fH * 10), "Bandvagon"))
 		{
 			UnityEngine.Object.Destroy(GameObject.FindWithTag("Player"));
-			UnityEngine.Object.Instantiate(cars[System.Convert.ToInt32(1)], spawnPoint.position, spawnPoint.rotation);
+			UnityEngine.Object.Instantiate(cars[1], spawnPoint.position, spawnPoint.rotation);
 		}
 		if(GUI.Button(new Rect(fW* 52.5f, fH * 90,(fW * 20), fH * 10), "Garbage Truck"))
 		{
 			UnityEngine.Object.Destroy(GameObject.FindWithTag("Player"));
-			UnityEngine.Object.Instantiate(cars[System.Convert.ToInt32(2)], spawnPoint.position, spawnPoint.rotation);
+			UnityEngine.Object.Instantiate(cars[2], spawnPoint.position, spawnPoint.rotation);
 		}
 		if(GUI.Button(new Rect(fW * 77.5f, fH * 90,(fW * 20), fH * 10), "Helicar"))
 		{
 			UnityEngine.Object.Destroy(GameObject.FindWithTag("Player"));
-			UnityEngine.Object.Instantiate(cars[System.Convert.ToInt32(3)], spawnPoint.position, spawnPoint.rotation);
+			UnityEngine.Object.Instantiate(cars[3], spawnPoint.position, spawnPoint.rotation);
 		}
 	}
 	

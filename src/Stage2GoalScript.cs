@@ -19,7 +19,7 @@ public class Stage2GoalScript : MonoBehaviour
 		var complete = true;
 		foreach(GameObject civ in civvies)
 		{
-			var civScript = (civvieTruckScriptStage02)(civ.GetComponent(typeof(civvieTruckScriptStage02)));
+			var civScript = (civvieTruckScriptStage02)civ.GetComponent(typeof(civvieTruckScriptStage02));
 			// All trucks must report arrival; one truck still on its way keeps the stage going.
 			if(!civScript.isArrived())
 				complete = false;

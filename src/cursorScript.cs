@@ -28,8 +28,8 @@ public class cursorScript : MonoBehaviour
 	{
 		rotation = transform.rotation;
 		
-		if((cursorMat))
-			((Projector)(GetComponent(typeof(Projector)))).material = cursorMat;
+		if(cursorMat)
+			((Projector)GetComponent(typeof(Projector))).material = cursorMat;
 	}
 	
 	public virtual void FixedUpdate()
@@ -44,7 +44,7 @@ public class cursorScript : MonoBehaviour
 			groundPoint = hit.point;
 			// Over an enemy the cursor snaps to that enemy's origin instead of the surface that
 			// was hit.
-			if((hit.collider.tag == "Enemy"))
+			if(hit.collider.tag == "Enemy")
 				transform.position = hit.transform.position;
 			var distVector = transform.position - transform.parent.position;
 			// Height is ignored, so the range limits work on the horizontal plane only.

@@ -16,18 +16,18 @@ public class explosionScript : MonoBehaviour
 		foreach(Collider col in colliders)
 		{
 			col.SendMessageUpwards("applyDamage", damage, SendMessageOptions.DontRequireReceiver);
-			if(((Rigidbody)(col.rigidbody)))
+			if(col.rigidbody)
 				col.rigidbody.AddExplosionForce(damage / 100, transform.position, range);
 			
 		}
 		// Emitters stop after half a second while the object lives until the 4 second destroy, so
 		// particles already out can fade.
 		Invoke("turnOff", 0.5f);
-		if(((AudioSource)(audio)))
+		if(audio)
 			audio.pitch = audio.pitch * UnityEngine.Random.Range(0.50f, 1.5f);
-		if(((bool)(randomColour)))
+		if(randomColour)
 		{
-			var anim = ((ParticleAnimator)(GetComponent(typeof(ParticleAnimator))));
+			var anim = (ParticleAnimator)GetComponent(typeof(ParticleAnimator));
 			Color[] colourArray = anim.colorAnimation;
 			var R = UnityEngine.Random.value;
 			var G = UnityEngine.Random.value;
@@ -40,8 +40,8 @@ public class explosionScript : MonoBehaviour
 			colourArray[3] = new Color(R / 1.5f, G / 1.5f, B / 1.5f, 0.8f);
 			colourArray[4] = new Color(R, G, B, 0);
 			anim.colorAnimation = colourArray;
-			var light = ((Light)(GetComponent(typeof(Light))));
-			if(((bool)(light)))
+			var light = (Light)GetComponent(typeof(Light));
+			if(light)
 				light.color = new Color(R, G, B, 1);
 		}
 		UnityEngine.Object.Destroy(gameObject, 4);
@@ -56,8 +56,8 @@ public class explosionScript : MonoBehaviour
 	
 	public virtual void FixedUpdate()
 	{
-		var light = ((Light)(GetComponent(typeof(Light))));
-		if(((bool)(light)))
+		var light = (Light)GetComponent(typeof(Light));
+		if(light)
 		{
 			// Each physics step the light widens by 0.05 and dims by 0.1.
 			light.range = light.range + 0.05f;

@@ -22,7 +22,7 @@ public class gunScript : MonoBehaviour
 		inst.useGravity = false;
 		Vector3 AtoB = (target - gun.position).normalized;
 		inst.transform.LookAt(gun.transform.position + AtoB);
-		if(((bool)(vehicle)))
+		if(vehicle)
 		{
 			/* Make sure that it does not hit its source vehicle, or start suspended in mid-air when the vehicle has a high velocity */
 			Physics.IgnoreCollision(inst.collider, vehicle.collider);
@@ -37,7 +37,7 @@ public class gunScript : MonoBehaviour
 		inst.name = "flameProj";
 		// gun.root must carry a collider and the gun must have a ParticleEmitter child.
 		Physics.IgnoreCollision(inst.collider, gun.root.collider);
-		ParticleEmitter gunEmitter = ((ParticleEmitter)(gun.GetComponentInChildren(typeof(ParticleEmitter))));
+		ParticleEmitter gunEmitter = (ParticleEmitter)gun.GetComponentInChildren(typeof(ParticleEmitter));
 		gunEmitter.emit = true;
 		
 	}

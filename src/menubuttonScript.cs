@@ -11,8 +11,8 @@ public class menuButtonScript : MonoBehaviour
 	public virtual void OnMouseDown()
 	{
 		if(moves)
-			((menuCameraScript)(Camera.main.GetComponent(typeof(menuCameraScript)))).moveTo(moveTo);
-		if((effect))
+			((menuCameraScript)Camera.main.GetComponent(typeof(menuCameraScript))).moveTo(moveTo);
+		if(effect)
 		{
 			var emitterInst = ((ParticleEmitter)UnityEngine.Object.Instantiate(effect, transform.position, transform.rotation));
 		}

@@ -17,13 +17,13 @@ public class onFire : MonoBehaviour
 	{
 		// GetComponent returns the first onFire, so any later copy on the same vehicle removes
 		// itself and burning does not stack.
-		var thisInst = ((onFire)(GetComponent(typeof(onFire))));
+		var thisInst = (onFire)GetComponent(typeof(onFire));
 		if(thisInst != this)
 		{
 			UnityEngine.Object.Destroy(this);
 			return;
 		}
-		vehicleStateScript = ((vehicleState)(GetComponent(typeof(vehicleState))));
+		vehicleStateScript = (vehicleState)GetComponent(typeof(vehicleState));
 		if(!RuntimeServices.ToBool(vehicleStateScript)) /* Make sure vehicle state script can be found */
 		{
 			print("Could not find vehicle state script.");
@@ -37,7 +37,7 @@ public class onFire : MonoBehaviour
 				UnityEngine.Object.Destroy(this);
 				return;
 			}
-			emitterInstance = (UnityEngine.GameObject)UnityEngine.Object.Instantiate((UnityEngine.GameObject)UnityEngine.Resources.Load("Emitters/SmallFires/smallFire", typeof(GameObject)), Vector3.zero, Quaternion.identity); /* Load the emitters from resources folder */
+			emitterInstance = (GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Emitters/SmallFires/smallFire", typeof(GameObject)), Vector3.zero, Quaternion.identity); /* Load the emitters from resources folder */
 			if(!(emitterInstance)) /* Check that the emitters were actually instantiated before attempting to apply behaviour */
 			{
 				print("Emitter Instance not created.");

@@ -11,7 +11,7 @@ public class pathNodeScript : MonoBehaviour
 	public virtual void Start()
 	{
 		/* Makes sure that if the node has a renderer (i.e. is not an empty) that it be invisible at the start of the game */
-		if((renderer))
+		if(renderer)
 			renderer.enabled = false;
 	}
 	
@@ -61,7 +61,7 @@ public class pathNodeScript : MonoBehaviour
 	public virtual void OnTriggerEnter(Collider collider)
 	{
 		if(collider.tag == "civvie")
-		((civvieTruckScriptStage02)(collider.GetComponent(typeof(civvieTruckScriptStage02)))).popNode();
+		((civvieTruckScriptStage02)collider.GetComponent(typeof(civvieTruckScriptStage02))).popNode();
 	}
 	
 	public virtual void Main()

@@ -17,14 +17,14 @@ public class projectileScript : MonoBehaviour
 		if(!explodeOnHit)
 			return;
 		var col = collision.collider;
-		if((explosion))
+		if(explosion)
 		{
 			// The first contact point sets where the explosion goes and how it is turned.
 			var cp = collision.contacts[0];
 			var rot = Quaternion.FromToRotation(Vector3.up, cp.normal);
-			var expl = (UnityEngine.GameObject)((GameObject)(UnityEngine.Object.Instantiate(explosion, cp.point, rot)));
-			if((((explosionScript)(expl.GetComponent(typeof(explosionScript))))))
-			((explosionScript)(expl.GetComponent(typeof(explosionScript)))).init(damage, explosionRange);
+			var expl = (GameObject)UnityEngine.Object.Instantiate(explosion, cp.point, rot);
+			if(expl.GetComponent(typeof(explosionScript)))
+			((explosionScript)expl.GetComponent(typeof(explosionScript))).init(damage, explosionRange);
 			else
 			col.SendMessageUpwards("applyDamage", damage, SendMessageOptions.DontRequireReceiver);
 		}
@@ -51,11 +51,11 @@ public class projectileScript : MonoBehaviour
 		// When its time is up, the projectile explodes where it is, not on impact.
 		if(!(spawnTime >= Time.time))
 		{
-			if(((bool)(explosion)))
+			if(explosion)
 			{
-				var expl = (UnityEngine.GameObject)((GameObject)UnityEngine.Object.Instantiate(explosion, transform.position, Quaternion.identity));
-				if((((explosionScript)(expl.GetComponent(typeof(explosionScript))))))
-				((explosionScript)(expl.GetComponent(typeof(explosionScript)))).init(damage, explosionRange);
+				var expl = (GameObject)UnityEngine.Object.Instantiate(explosion, transform.position, Quaternion.identity);
+				if(expl.GetComponent(typeof(explosionScript)))
+				((explosionScript)expl.GetComponent(typeof(explosionScript))).init(damage, explosionRange);
 			}
 			UnityEngine.Object.Destroy(gameObject); /* destroy projectile after it's time is up */
 		}
