@@ -102,7 +102,7 @@ public  class bandvagonScript : MonoBehaviour
             // Spawns a smoke sphere roughly every 0.1 s of the one-second smoke run, depending on
             // how fixed steps land on the modulus.
             if (smokeTime % 0.1f < 0.01f){
-                GameObject ss = (GameObject)Instantiate(smokeSphere,transform.position,transform.rotation);
+                Instantiate(smokeSphere,transform.position,transform.rotation);
             
             }
         }

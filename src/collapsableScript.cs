@@ -26,7 +26,7 @@ public class collapsableScript : MonoBehaviour
 		// The collider is removed first so later hits and triggers no longer reach this object.
 		UnityEngine.Object.Destroy(collider);
 		animation.Play("collapse");
-		var dust = (UnityEngine.GameObject)UnityEngine.Object.Instantiate((UnityEngine.GameObject)UnityEngine.Resources.Load("Emitters/Dusts/dustExpl", typeof(GameObject)), transform.position, Quaternion.identity);
+		UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Emitters/Dusts/dustExpl", typeof(GameObject)), transform.position, Quaternion.identity);
 	}
 	
 	public virtual void Main()

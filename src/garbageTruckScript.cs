@@ -74,7 +74,7 @@ public void FixedUpdate () {
 			drop=false;
 			// Spawns the dropable where the mounted turret sits, then hides the mounted one until
 			// the arms are back.
-			GameObject myObj = (GameObject)(Instantiate(dropable, turret.transform.position, turret.transform.rotation));
+			Instantiate(dropable, turret.transform.position, turret.transform.rotation);
 			turret.renderer.enabled = false;
 			gunx.renderer.enabled = false;
 			guny.renderer.enabled = false;

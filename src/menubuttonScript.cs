@@ -14,7 +14,7 @@ public class menuButtonScript : MonoBehaviour
 			((menuCameraScript)Camera.main.GetComponent(typeof(menuCameraScript))).moveTo(moveTo);
 		if(effect)
 		{
-			var emitterInst = ((ParticleEmitter)UnityEngine.Object.Instantiate(effect, transform.position, transform.rotation));
+			UnityEngine.Object.Instantiate(effect, transform.position, transform.rotation);
 		}
 	}
 	

@@ -182,7 +182,7 @@ public class rammerScript : MonoBehaviour {
 			// whatever the speed.
 			if ((transform.position - trailPos).magnitude > 1.5)
 			{
-				GameObject flame = (GameObject)Object.Instantiate(flameTrail, transform.position, transform.rotation);
+				Object.Instantiate(flameTrail, transform.position, transform.rotation);
 				trailPos = transform.position;
 			}
 		}

@@ -23,7 +23,7 @@ public class spawnPointScript : MonoBehaviour
 		{
 			remainingCount--;
 			
-			var spawnedThing = (UnityEngine.GameObject)(((UnityEngine.GameObject)UnityEngine.Object.Instantiate(toSpawn, transform.position, transform.rotation)));
+			UnityEngine.Object.Instantiate(toSpawn, transform.position, transform.rotation);
 		}
 	}
 	
