@@ -65,23 +65,21 @@ public class AIFlame : MonoBehaviour {
 		float dAngle;
 		
 		if(bIsEvading) {
-			// +NORM(ref) (reflected to ret)
-			Vector3 ret = hitNorm;
 			// Reflects the velocity off the surface. The sign of its sideways part picks the
 			// swerve direction.
-			ret = Vector3.Reflect(GetComponent<Rigidbody>().velocity, -ret);
+			Vector3 reflection = Vector3.Reflect(GetComponent<Rigidbody>().velocity, -hitNorm);
 			
 			if(debug) {
 				Debug.DrawLine(transform.position, hitPoint, Color.red);
-				Debug.DrawLine(hitPoint, hitPoint + ret, Color.green);
+				Debug.DrawLine(hitPoint, hitPoint + reflection, Color.green);
 				Debug.DrawLine(hitPoint, (hitPoint)+(hitNorm), Color.blue);
-				print(""+ret+" "+hitPoint);
+				print(""+reflection+" "+hitPoint);
 				// Pauses the editor on every evading frame while debug is on.
 				Debug.Break();
 			}
 			
 			distance = (hitPoint - transform.position).magnitude;		
-			if(Vector3.Dot(transform.right, ret) > 0) steering.steer =  maxSteer;
+			if(Vector3.Dot(transform.right, reflection) > 0) steering.steer =  maxSteer;
 			else steering.steer = -maxSteer;
 			steering.accel = maxAccel;
 			

@@ -63,20 +63,18 @@ public class AILight : MonoBehaviour {
 		float dAngle;
 		
 		if(bIsEvading) {
-			// +NORM(ref) (reflected to ret)
-			Vector3 ret = hitNorm;
-			ret = Vector3.Reflect(GetComponent<Rigidbody>().velocity, -ret);
+			Vector3 reflection = Vector3.Reflect(GetComponent<Rigidbody>().velocity, -hitNorm);
 			
 			if(debug) {
 				Debug.DrawLine(transform.position, hitPoint, Color.red);
-				Debug.DrawLine(hitPoint, hitPoint + ret, Color.green);
+				Debug.DrawLine(hitPoint, hitPoint + reflection, Color.green);
 				Debug.DrawLine(hitPoint, (hitPoint)+(hitNorm), Color.blue);
-				print(""+ret+" "+hitPoint);
+				print(""+reflection+" "+hitPoint);
 				Debug.Break();
 			}
 			
 			distance = (hitPoint - transform.position).magnitude;		
-			if(Vector3.Dot(transform.right, ret) > 0) steering.steer =  maxSteer;
+			if(Vector3.Dot(transform.right, reflection) > 0) steering.steer =  maxSteer;
 			else steering.steer = -maxSteer;
 			steering.accel = maxAccel;
 			

@@ -66,20 +66,18 @@ public class AIMortar : MonoBehaviour {
 		float dAngle;
 		
 		if(bIsEvading) {
-			// +NORM(ref) (reflected to ret)
-			Vector3 ret = hitNorm;
-			ret = Vector3.Reflect(GetComponent<Rigidbody>().velocity, -ret);
+			Vector3 reflection = Vector3.Reflect(GetComponent<Rigidbody>().velocity, -hitNorm);
 			
 			if(debug) {
 				Debug.DrawLine(transform.position, hitPoint, Color.red);
-				Debug.DrawLine(hitPoint, hitPoint + ret, Color.green);
+				Debug.DrawLine(hitPoint, hitPoint + reflection, Color.green);
 				Debug.DrawLine(hitPoint, (hitPoint)+(hitNorm), Color.blue);
-				print(""+ret+" "+hitPoint);
+				print(""+reflection+" "+hitPoint);
 				Debug.Break();
 			}
 			
 			distance = (hitPoint - transform.position).magnitude;		
-			if(Vector3.Dot(transform.right, ret) > 0) steering.steer =  maxSteer;
+			if(Vector3.Dot(transform.right, reflection) > 0) steering.steer =  maxSteer;
 			else steering.steer = -maxSteer;
 			steering.accel = maxAccel;
 			
@@ -121,23 +119,20 @@ public class AIMortar : MonoBehaviour {
 			}
 		}
 		
-		Vector3 target;
-		Transform m;
 		gun.LookAt(player.position);
 		gun.localEulerAngles = new Vector3(gun.localEulerAngles.x, gun.localEulerAngles.y, 0);
 		gun.localEulerAngles = new Vector3(0, gun.localEulerAngles.y, gun.localEulerAngles.z);
 		// Leads the aim by one second of the player's velocity; this needs a Rigidbody on the
 		// player.
-		target = player.position + player.GetComponent<Rigidbody>().velocity * aimLead;
-		// m is the gun itself, not a copy. The 0.5 raise must be undone below on every path.
-		m = gun;
-		m.position += new Vector3(0, 0.5f, 0);
+		Vector3 target = player.position + player.GetComponent<Rigidbody>().velocity * aimLead;
+		// The gun is raised 0.5 for the shot and lowered again below.
+		gun.position += new Vector3(0, 0.5f, 0);
 		// Fires at most once per second within 100 units.
 		if((player.position - transform.position).magnitude <= mortarRange && mortarLastShot+mortarRate < Time.time) {
-			gunScript.mortarFire(m, target, mortarProj);
+			gunScript.mortarFire(gun, target, mortarProj);
 			mortarLastShot = Time.time;
 		}
-		m.position -= new Vector3(0, 0.5f, 0);
+		gun.position -= new Vector3(0, 0.5f, 0);
 		// Spins 10 degrees per frame whether or not it fired.
 		mortarWheel.Rotate(new Vector3(10,0,0));
 	}

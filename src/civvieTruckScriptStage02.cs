@@ -75,18 +75,15 @@ public void popNode(){
 /// Angle in degrees between v and u on the horizontal plane; zero-length input gives NaN.
 /// </summary>
 public float NoYAngle (Vector3 v, Vector3 u) {
-	var value1=v;
-	var value2=u;
-	value1.y=0;
-	value2.y=0;
-	return((180*Mathf.Acos(Mathf.Clamp(Vector3.Dot(value1, value2)/(value1.magnitude*value2.magnitude), -1f, 1f)))/Mathf.PI);
+	v.y=0;
+	u.y=0;
+	return((180*Mathf.Acos(Mathf.Clamp(Vector3.Dot(v, u)/(v.magnitude*u.magnitude), -1f, 1f)))/Mathf.PI);
 }
 
 public float NoYSingle (Vector3 v) {
-	var value1=v;
-	value1.y=0;
+	v.y=0;
 	// Atan loses the quadrant, so the result is only in -90 to 90 degrees.
-	return((180*Mathf.Atan(value1.z/value1.x))/Mathf.PI);
+	return((180*Mathf.Atan(v.z/v.x))/Mathf.PI);
 }
 
 public bool isArrived(){

@@ -16,8 +16,7 @@ public class gunScript : MonoBehaviour
 	public static void projectileFire(Transform gun, Vector3 target, Rigidbody projectile, Rigidbody vehicle)
 	{
 		/* Fires a projectile from a gun turret towards a certain target */
-		Rigidbody inst = null;
-		inst = (Rigidbody)UnityEngine.Object.Instantiate(projectile, gun.position, gun.rotation);
+		Rigidbody inst = (Rigidbody)UnityEngine.Object.Instantiate(projectile, gun.position, gun.rotation);
 		// Gravity is off so the shot flies straight at the target.
 		inst.useGravity = false;
 		Vector3 AtoB = (target - gun.position).normalized;
@@ -59,8 +58,7 @@ public class gunScript : MonoBehaviour
 	
 	public static void mortarFire(Transform gun, Vector3 target, Rigidbody projectile)
 	{
-		Rigidbody inst = null;
-		inst = (Rigidbody)UnityEngine.Object.Instantiate(projectile, gun.position, gun.rotation);
+		Rigidbody inst = (Rigidbody)UnityEngine.Object.Instantiate(projectile, gun.position, gun.rotation);
 		Physics.IgnoreCollision(inst.collider, gun.root.collider);
 		inst.useGravity = true;
 		Vector3 AtoB = (target - gun.position).normalized;

@@ -111,16 +111,15 @@ using UnityEngine;
 				projSpawn.GetComponent<AudioSource>().Play();
 				
 			
-					Transform otherProj = projSpawn;
-					Vector3 spawnPos = otherProj.localPosition;
+					Vector3 spawnPos = projSpawn.localPosition;
 					// Mirrors the spawn's local x each volley, so consecutive shots alternate
 					// sides.
 					spawnPos.x *= -1;
-					otherProj.localPosition = spawnPos;
+					projSpawn.localPosition = spawnPos;
 					// Second shot aims 2 units behind the aim, opposite the first.
 					position -= 4*projAim.forward;
 				
-				gunScript.projectileFire(otherProj, position, junkProj, rigidbody);
+				gunScript.projectileFire(projSpawn, position, junkProj, rigidbody);
 				
 				gunTime = Time.time;
 			}

@@ -27,16 +27,15 @@ public class pathNodeScript : MonoBehaviour
 		{
 			/* When this script is attached to the parent object of a path (just used as an empty for labelling), it will fetch
 			the array for all nodes contained, sorted into the right order by the names of the nodes. */
-			var temp = new UnityScript.Lang.Array();
-			temp = (UnityScript.Lang.Array)gameObject.GetComponentsInChildren(typeof(Transform));
+			var transforms = (UnityScript.Lang.Array)gameObject.GetComponentsInChildren(typeof(Transform));
 			var nameArray = new UnityScript.Lang.Array();
 			var nodeArray = new UnityScript.Lang.Array();
-			for (int i = 0; i < temp.length; i++)
+			for (int i = 0; i < transforms.length; i++)
 			{
 				// The parent is among the returned Transforms, so its own name is skipped.
-				if(RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(temp[i], "name"), "path"))
+				if(RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(transforms[i], "name"), "path"))
 				continue;
-				nameArray.Push(UnityRuntimeServices.GetProperty(temp[i], "name"));
+				nameArray.Push(UnityRuntimeServices.GetProperty(transforms[i], "name"));
 			}
 			// Nodes follow the string sort of their names, so "node10" comes before "node2" unless
 			// names share a padded width.
@@ -45,10 +44,10 @@ public class pathNodeScript : MonoBehaviour
 			{
 				// With repeated names the first match is taken each time, so one node can show up
 				// twice and another not at all.
-				for (int j = 0; j < temp.length; j++)
-					if(RuntimeServices.EqualityOperator(nameArray[i], UnityRuntimeServices.GetProperty(temp[j], "name")))
+				for (int j = 0; j < transforms.length; j++)
+					if(RuntimeServices.EqualityOperator(nameArray[i], UnityRuntimeServices.GetProperty(transforms[j], "name")))
 				{
-					nodeArray.Push(temp[j]);
+					nodeArray.Push(transforms[j]);
 					break;
 				}
 			}

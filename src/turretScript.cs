@@ -80,11 +80,9 @@ public class turretScript : MonoBehaviour{
 			if (!gunx.GetComponentInChildren<AudioSource>().audio.isPlaying) {
 				gunx.GetComponentInChildren<AudioSource>().Play();
 			}
-			RaycastHit[] targetInFront;
-			targetInFront=null;
 			// Holds fire when any player lies in a 2-radius sweep toward the target, covering
 			// anything nearby as well.
-			targetInFront = Physics.SphereCastAll(transform.position, 2, targetPos-transform.position, aimRange);
+			RaycastHit[] targetInFront = Physics.SphereCastAll(transform.position, 2, targetPos-transform.position, aimRange);
 			foreach (RaycastHit targ in targetInFront){
 				if (isPlayer(targ.transform.tag)){
 					priFire=false;

@@ -14,16 +14,14 @@ public  class tyreScript : MonoBehaviour
     public virtual void FixedUpdate()
     {
         RaycastHit hit;
-        Vector3 temp;
-         
-        temp = wheelCol.transform.TransformPoint(wheelCol.center);
+        Vector3 wheelCentre = wheelCol.transform.TransformPoint(wheelCol.center);
         // Probing suspension travel plus radius matches the collider's reach, so the mesh sits on
         // the ground when touching and hangs at full extension otherwise.
-        if(Physics.Raycast(temp,-wheelCol.transform.up,out hit,wheelCol.suspensionDistance + wheelCol.radius)){
+        if(Physics.Raycast(wheelCentre,-wheelCol.transform.up,out hit,wheelCol.suspensionDistance + wheelCol.radius)){
             transform.position = hit.point + (wheelCol.transform.up * wheelCol.radius);
         }
         else {
-            transform.position = temp - (wheelCol.transform.up * wheelCol.suspensionDistance);
+            transform.position = wheelCentre - (wheelCol.transform.up * wheelCol.suspensionDistance);
         }
         transform.rotation = transform.parent.transform.rotation * Quaternion.Euler(wheelRot,wheelCol.steerAngle,0);
         // rpm times 6 gives degrees per second (360 / 60), so the mesh spins in step with the

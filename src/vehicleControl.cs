@@ -43,15 +43,10 @@ public  class vehicleControl : MonoBehaviour
     
     public virtual void Start()
     {
-        float i;
-        
-        Vector3 temp;
-         
         // Lowers the centre of mass by CoM to make the vehicle harder to roll over.
-        i = rigidbody.centerOfMass.y - CoM;
-        temp = rigidbody.centerOfMass;
-        temp.y = i;
-        rigidbody.centerOfMass = temp;
+        Vector3 centerOfMass = rigidbody.centerOfMass;
+        centerOfMass.y -= CoM;
+        rigidbody.centerOfMass = centerOfMass;
         currentRotation = new Vector3(transform.localEulerAngles.x,transform.localEulerAngles.y,transform.localEulerAngles.z);
     }
     
@@ -78,10 +73,7 @@ public  class vehicleControl : MonoBehaviour
         
         
         if (bIsEvading){
-            var reflection = hitNorm;
-            var temp = rigidbody.velocity;
-            
-            reflection = Vector3.Reflect(temp,(-reflection));
+            var reflection = Vector3.Reflect(rigidbody.velocity,-hitNorm);
             if (debug){
                 Debug.DrawLine(transform.position,hitPoint,Color.red);
                 Debug.DrawLine(hitPoint,hitPoint + reflection,Color.green);
@@ -228,11 +220,9 @@ public  class vehicleControl : MonoBehaviour
     /// </summary>
     public virtual float NoYAngle(Vector3 j,Vector3 k)
     {
-        var j1 = j;
-        var k1 = k;
-        j1.y = 0;
-        k1.y = 0;
-        return 180*Mathf.Acos(Mathf.Clamp(Vector3.Dot(j1,k1)/(j1.magnitude*k1.magnitude), -1f, 1f))/Mathf.PI;
+        j.y = 0;
+        k.y = 0;
+        return 180*Mathf.Acos(Mathf.Clamp(Vector3.Dot(j,k)/(j.magnitude*k.magnitude), -1f, 1f))/Mathf.PI;
     }
     
     private  Vector3 hitPoint;

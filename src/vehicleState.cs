@@ -182,8 +182,7 @@ public  class vehicleState : MonoBehaviour
             return;
         }
         int num = Random.Range(0,inactiveArmour.Count);
-        var alph = this.inactiveArmour[(num)];
-        alph.renderer.enabled = true;
+        this.inactiveArmour[num].renderer.enabled = true;
         this.activeArmour.Add(this.inactiveArmour[(num)]);
         this.inactiveArmour.RemoveAt(num);
         armour += 10;
@@ -197,15 +196,14 @@ public  class vehicleState : MonoBehaviour
         int num = Random.Range(0,activeArmour.Count);
         // A physics copy of the piece flies off outward from its local position and is removed
         // after 3 seconds, while the original is hidden for reuse.
-        var temp = (Transform)Instantiate(activeArmour[num],activeArmour[num].transform.position,activeArmour[num].transform.rotation);
-        temp.localScale = transform.localScale;
+        var flyingPiece = (Transform)Instantiate(activeArmour[num],activeArmour[num].transform.position,activeArmour[num].transform.rotation);
+        flyingPiece.localScale = transform.localScale;
         
-        temp.gameObject.AddComponent(typeof(Rigidbody));
-        temp.gameObject.rigidbody.AddForce(activeArmour[num].transform.parent.rotation * activeArmour[num].transform.localPosition * 50,ForceMode.Impulse);
-        temp.gameObject.AddComponent("SphereCollider");
-        Destroy(temp.gameObject,3);
-        var alph = this.activeArmour[num];
-        alph.renderer.enabled = false;
+        flyingPiece.gameObject.AddComponent(typeof(Rigidbody));
+        flyingPiece.gameObject.rigidbody.AddForce(activeArmour[num].transform.parent.rotation * activeArmour[num].transform.localPosition * 50,ForceMode.Impulse);
+        flyingPiece.gameObject.AddComponent("SphereCollider");
+        Destroy(flyingPiece.gameObject,3);
+        this.activeArmour[num].renderer.enabled = false;
         this.inactiveArmour.Add(this.activeArmour[num]);
         this.activeArmour.RemoveAt(num);
         armour -= 10;
