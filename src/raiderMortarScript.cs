@@ -48,9 +48,9 @@ public class raiderMortarScript : MonoBehaviour {
 		//this line prevents it somehow rotating around to face the wrong way
 		newAngle = 0;
 		// Clearing roll and pitch keeps the gun turning only about its vertical axis.
-		Vector3 spawnRot = gun.localEulerAngles;
-		spawnRot.z = newAngle;
-		gun.localEulerAngles = spawnRot;
+		Vector3 roll = gun.localEulerAngles;
+		roll.z = newAngle;
+		gun.localEulerAngles = roll;
 		
 		//Reset elevation
 		newAngle = 0;

@@ -61,9 +61,9 @@ public class rammerScript : MonoBehaviour {
 		float newAngle;
 		
 			newAngle = 0;
-			Vector3 spawnRot = gun.localEulerAngles;
-			spawnRot.z = newAngle;
-			gun.localEulerAngles = spawnRot;
+			Vector3 roll = gun.localEulerAngles;
+			roll.z = newAngle;
+			gun.localEulerAngles = roll;
 		
 					//Reset elevation
 		newAngle = 0;
@@ -80,9 +80,9 @@ public class rammerScript : MonoBehaviour {
 		else if(gun.localEulerAngles.y > 30 && gun.localEulerAngles.y < 150)
 		{
 			newAngle = 30;
-			Vector3 spawnRot1 = gun.localEulerAngles;
-			spawnRot1.y = newAngle;
-			gun.localEulerAngles = spawnRot1;
+			Vector3 yaw = gun.localEulerAngles;
+			yaw.y = newAngle;
+			gun.localEulerAngles = yaw;
 			
 		}
 		else if(gun.localEulerAngles.y < 210)
@@ -90,21 +90,21 @@ public class rammerScript : MonoBehaviour {
 			// A rear-facing aim (150–210) is mirrored to the front: 200 becomes 20, then -20,
 			// which Unity stores as 340.
 			newAngle = gun.localEulerAngles.y - 180;
-			Vector3 spawnRot2 = gun.localEulerAngles;
-			spawnRot2.y = newAngle;
-			gun.localEulerAngles = spawnRot2;
+			Vector3 mirrored = gun.localEulerAngles;
+			mirrored.y = newAngle;
+			gun.localEulerAngles = mirrored;
 			newAngle = gun.localEulerAngles.y * -1;		// invert angle
-			Vector3 spawnRot4 = gun.localEulerAngles;
-			spawnRot4.y = newAngle;
-			gun.localEulerAngles = spawnRot4;
+			Vector3 inverted = gun.localEulerAngles;
+			inverted.y = newAngle;
+			gun.localEulerAngles = inverted;
 			
 		}
 		else if(gun.localEulerAngles.y < 330)
 		{
 			newAngle = 330;
-			Vector3 spawnRot3 = gun.localEulerAngles;
-			spawnRot3.y = newAngle;
-			gun.localEulerAngles = spawnRot3;
+			Vector3 yaw = gun.localEulerAngles;
+			yaw.y = newAngle;
+			gun.localEulerAngles = yaw;
 		}
 		
 		// Fuel and ammunition refill by 0.1 every frame, so the refill rate follows the frame

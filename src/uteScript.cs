@@ -25,7 +25,7 @@ public class uteScript : MonoBehaviour {
 	/// The instant shot shares lastShot, so either fire mode delays the other by that mode's own
 	/// cooldown.
 	/// </summary>
-	private readonly float cooldown2 = 0.1f; //used to simulate instantfire - too high a firerate for normal projectiles
+	private readonly float instantFireCooldown = 0.1f; //used to simulate instantfire - too high a firerate for normal projectiles
 	
 	//Used to store when the last shot was fired
 	private float lastShot = -10.0f;
@@ -77,7 +77,7 @@ public class uteScript : MonoBehaviour {
 		
 		//tertiary fire is instant fire
 		if (Input.GetButton ("tertiaryFire")
-			&& Time.time > lastShot + cooldown2)
+			&& Time.time > lastShot + instantFireCooldown)
 		{
 			//call the object tagged gunScript
 			UnityScript.Lang.UnityRuntimeServices.Invoke (GameObject.FindWithTag("gunScript"), "instantFire", new object[] {gun, aimRange, 10.0f, 0.1f}, typeof(MonoBehaviour));
