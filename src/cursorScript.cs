@@ -75,10 +75,7 @@ public class cursorScript : MonoBehaviour
 		{
 			atan += 180;
 		}
-		if(!(atan == null))
-		{
-			transform.eulerAngles = new Vector3(transform.eulerAngles.x, atan, transform.eulerAngles.z);
-		}
+		transform.eulerAngles = new Vector3(transform.eulerAngles.x, atan, transform.eulerAngles.z);
 	}
 	
 	public virtual Vector3 getGroundPoint()
